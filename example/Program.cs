@@ -237,7 +237,7 @@ public static class Program
 		}
 		Transform parent = o.transform.parent;
 		Console.WriteLine (o.name + ": " + (o.activeInHierarchy ? "active" : "inactive") + ", parent " + (parent == null ? "none" : parent.gameObject.name)
-			+ ", position " + o.transform.position + ", facing " + o.transform.forward);
+			+ ", position " + o.transform.position + ", rotation " + o.transform.eulerAngles);
 		foreach (Component component in o.components.Where (x => x.GetType () != typeof (Transform))) {
 			Type type = component.GetType ();
 			var values = type.GetFields ().Where (Own).Select (f => f.Name + " " + Describe (f.GetValue (component)))

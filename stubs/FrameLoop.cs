@@ -15,6 +15,7 @@ namespace UnityEngine
 		{
 			public IEnumerator steps;
 			public float wakeAt;
+			public int frame;
 		}
 
 		class Call
@@ -34,6 +35,7 @@ namespace UnityEngine
 		static AsyncOperation loading;
 		/// <summary>Scaled time since the scene loaded; it stands still while Time.timeScale is 0.</summary>
 		static float now;
+		static int frames;
 
 		public static void Register (int index, Action build)
 		{
@@ -87,6 +89,7 @@ namespace UnityEngine
 		public static void Frame ()
 		{
 			now += Time.deltaTime;
+			frames++;
 			Wake ();
 			foreach (Component component in Active ().Where (c => c.awoken && !c.started)) {
 				component.started = true;
@@ -100,7 +103,7 @@ namespace UnityEngine
 				calls.Remove (call);
 				Send (call.target, call.methodName);
 			}
-			foreach (Routine routine in routines.Where (r => r.wakeAt <= now).ToArray ())
+			foreach (Routine routine in routines.Where (r => r.wakeAt <= now && r.frame < frames).ToArray ())
 				Step (routine);
 			keysDown.Clear ();
 			AsyncOperation operation = loading;
@@ -140,6 +143,7 @@ namespace UnityEngine
 			}
 			WaitForSeconds wait = routine.steps.Current as WaitForSeconds;
 			routine.wakeAt = wait == null ? now : now + wait.seconds;
+			routine.frame = frames;
 		}
 
 		internal static void Invoke (MonoBehaviour target, string methodName, float delay)

@@ -133,6 +133,19 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return N.Vector3.Transform (N.Vector3.UnitZ, rotation); } }
 
+		/// <summary>Degrees about x, y and z (0 to 360), as Rotate takes them.</summary>
+		public Vector3 eulerAngles {
+			get {
+				N.Vector3 f = forward, r = N.Vector3.Transform (N.Vector3.UnitX, rotation), u = N.Vector3.Transform (N.Vector3.UnitY, rotation);
+				return new Vector3 (Degrees (System.MathF.Asin (System.Math.Clamp (-f.Y, -1f, 1f))), Degrees (System.MathF.Atan2 (f.X, f.Z)), Degrees (System.MathF.Atan2 (r.Y, u.Y)));
+			}
+		}
+
+		static float Degrees (float radians)
+		{
+			return (System.MathF.Round (radians * 180f / System.MathF.PI, 2) + 360f) % 360f;
+		}
+
 		/// <summary>Keeps the world position and rotation, as the engine does by default.</summary>
 		public void SetParent (Transform value)
 		{

@@ -50,17 +50,17 @@ static class Play
 public class JobTests
 {
 	[Theory]
-	[InlineData (0, "Truck", 60f, -100f, -240f, 1f)]
-	[InlineData (1, "Truck", 60f, -100f, -240f, 1f)]
-	[InlineData (2, "Truck", 120f, 100f, -190f, -1f)]
-	[InlineData (3, "Camper Truck", 100f, 100f, -190f, -1f)]
-	[InlineData (4, "Camper Truck", 80f, 0f, 0f, 1f)]
-	[InlineData (5, "Truck", 80f, 160f, -275f, -1f)]
-	[InlineData (6, "Camper Truck", 170f, 160f, -275f, -1f)]
-	[InlineData (7, "Camper Truck", 180f, 135f, -145f, 1f)]
-	[InlineData (8, "Camper Truck", 160f, 135f, -145f, 1f)]
-	[InlineData (9, "Camper Truck", 160f, 135f, -145f, 1f)]
-	public void LevelSetUpPicksVehiclePlaceLevelAndCountdown (int level, string vehicle, float count, float x, float z, float facingZ)
+	[InlineData (0, "Truck", 60f, -100f, -240f, 0f)]
+	[InlineData (1, "Truck", 60f, -100f, -240f, 0f)]
+	[InlineData (2, "Truck", 120f, 100f, -190f, 180f)]
+	[InlineData (3, "Camper Truck", 100f, 100f, -190f, 180f)]
+	[InlineData (4, "Camper Truck", 80f, 0f, 0f, 0f)]
+	[InlineData (5, "Truck", 80f, 160f, -275f, 180f)]
+	[InlineData (6, "Camper Truck", 170f, 160f, -275f, 180f)]
+	[InlineData (7, "Camper Truck", 180f, 135f, -145f, 0f)]
+	[InlineData (8, "Camper Truck", 160f, 135f, -145f, 0f)]
+	[InlineData (9, "Camper Truck", 160f, 135f, -145f, 0f)]
+	public void LevelSetUpPicksVehiclePlaceLevelAndCountdown (int level, string vehicle, float count, float x, float z, float turn)
 	{
 		Play.Run ("level " + level);
 		Transform placed = Program.Named (vehicle).transform;
@@ -69,7 +69,7 @@ public class JobTests
 		Assert.Equal (new[] { level + 1 }, Enumerable.Range (1, 10).Where (n => Play.Active ("Level " + n)));
 		Assert.Equal (count, Play.Count);
 		Assert.Equal (new N.Vector3 (x, level == 4 ? 0f : -4f, z), (N.Vector3)placed.position);
-		Assert.Equal (facingZ, placed.forward.z, 3);
+		Assert.Equal (turn, placed.eulerAngles.y, 2);
 		GameObject followed = vehicle == "Truck" ? null : placed.gameObject;
 		Assert.Same (followed, Play.Get<KGFMapSystem> ("Map").target);
 		Assert.Same (followed, Play.Get<RCC_Camera> ("RCC Camera").playerCar);
