@@ -42,6 +42,7 @@ public class Controller : MonoBehaviour
 	bool addrun=true;
 	bool loadingStart;
 	bool stopStory=true;
+	IEnumerator typing;
 	/// <summary>
 	/// Indexed by the "Level Selected" value, so it needs one entry per level, 0 to 9, in the same
 	/// order as Levels.
@@ -169,7 +170,8 @@ public class Controller : MonoBehaviour
 
 	}
 	void Start() {
-		StartCoroutine( AutoType(  ) );
+		typing = AutoType ();
+		StartCoroutine( typing );
 	}
 	IEnumerator AutoType()
 	{
@@ -279,9 +281,9 @@ public class Controller : MonoBehaviour
 	{
 		Time.timeScale=1f;
 		GameManager.Instance.fromMenu = false;
-		// The next scene reads this value in Awake, so it must be saved before the load starts. On
-		// the last level it becomes 10, which no branch handles.
-		PlayerPrefs.SetInt ("Level Selected", level + 1);
+		// The next scene reads this value in Awake, so it must be saved before the load starts.
+		// After the last level it wraps to the first.
+		PlayerPrefs.SetInt ("Level Selected", (level + 1) % Levels.Length);
 		AO = Application.LoadLevelAsync(2);
 		GameManager.Instance.stopTimer = false;
 
@@ -319,6 +321,8 @@ public class Controller : MonoBehaviour
 		count = count + 15f;
 		GameManager.Instance.stopTimer= false;
 		AudioListener.pause=false;
+		truck.GetComponent<Rigidbody>().isKinematic=false;
+		truckWithCamper.GetComponent<Rigidbody>().isKinematic=false;
 	}
 	
 	
@@ -328,16 +332,15 @@ public class Controller : MonoBehaviour
 		storyText.SetActive(false);
 		if (stopStory){
 		typingSound.SetActive(false);
-		// StopCoroutine given a new AutoType() instance does not stop the routine started in
-		// Start.
-		StopCoroutine( AutoType());
+		StopCoroutine( typing);
 		stopStory = false;
 		}
-		StopCoroutine (AutoType ());
+		StopCoroutine (typing);
 	}
 	private void HideTutorial()
 	{
 		storyText.SetActive(true);
-		StartCoroutine( AutoType(  ) );
+		typing = AutoType ();
+		StartCoroutine( typing );
 	}
 }

@@ -253,6 +253,7 @@ namespace UnityEngine
 
 		public static Vector3 right { get { return new Vector3 (1f, 0f, 0f); } }
 		public static Vector3 zero { get { return new Vector3 (0f, 0f, 0f); } }
+		public float magnitude { get { return ((N.Vector3)this).Length (); } }
 
 		public static Vector3 operator * (Vector3 v, float f)
 		{

@@ -125,6 +125,7 @@ public class JobTests
 		float count = Play.Count;
 		Assert.InRange (count, 15f, 16f);
 		Assert.False (AudioListener.pause);
+		Assert.False (Play.Get<Rigidbody> ("Truck").isKinematic);
 		Play.Run ("wait 1");
 		Assert.Equal (count - 1f, Play.Count, 2);
 	}
@@ -158,6 +159,9 @@ public class JobTests
 		Assert.Equal (3, PlayerPrefs.GetInt ("Level Selected"));
 		Assert.True (Play.Active ("Level 4"));
 		Assert.True (Play.Active ("Camper Truck"));
+		Play.Run ("level 9", "wait 1", "click NextLevel", "wait 0.1");
+		Assert.Equal (0, PlayerPrefs.GetInt ("Level Selected"));
+		Assert.True (Play.Active ("Level 1"));
 	}
 
 	[Fact]
@@ -276,6 +280,10 @@ public class JobTests
 		Assert.Equal (0.5f, animator.GetFloat ("Speed"), 4);
 		Assert.Equal (-22.5f, animator.GetFloat ("Direction"), 4);
 		Assert.Equal (RigidbodyConstraints.FreezeRotation, Play.Get<Rigidbody> ("Pedestrian").constraints);
+		Play.Get<Rigidbody> ("Pedestrian").velocity = new Vector3 (-3f, 0f, -4f);
+		float speed;
+		Play.Get<TSTrafficAI> ("Pedestrian").UpdateCarSpeed (out speed);
+		Assert.Equal (5f, speed, 4);
 	}
 
 	[Fact]
